@@ -12,7 +12,7 @@ namespace Zendadex
         {
             // Blocks until the service control manager stops the service, so this call must stay
             // last in Main.
-            ServiceBase.Run(new Service());
+            ServiceBase.Run(new ZendadexPowerService());
         }
     }
 }
