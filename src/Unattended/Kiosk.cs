@@ -519,14 +519,14 @@ namespace Unattended
                 System.Diagnostics.Trace.WriteLine("Disable gate");
                 GateEnabled = false;
                 mainMenu[2].Caption = "Enable Gate";
-                GateController.EnableGate();
+                GateController.DisableGate();
             }
             else
             {
                 System.Diagnostics.Trace.WriteLine("Enable gate");
                 GateEnabled = true;
                 mainMenu[2].Caption = "Disable Gate";
-                GateController.DisableGate();
+                GateController.EnableGate();
             }
             Reset();
         }

@@ -285,7 +285,8 @@ namespace RemObjects.SDK
                 AsyncState = state;
             }
 
-            public IMessage Message { get { return message; } }
+            /// <summary>Waits for the reply, as an End call that reads it must.</summary>
+            public IMessage Message { get { done.WaitOne(); return message; } }
             public object AsyncState { get; private set; }
             public WaitHandle AsyncWaitHandle { get { return done; } }
             public bool CompletedSynchronously { get { return false; } }

@@ -12,13 +12,14 @@ namespace Zendadex.Tests
 {
     /// <summary>
     /// One Unattended.Server for the whole run, as the service starts it, with its settings file in
-    /// a folder of its own.
+    /// a folder of its own, and the scale stand-in it reads the weight and the gate from.
     /// </summary>
     public class ServiceFixture : IDisposable
     {
         public const int KioskPort = 18185;
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "zendadex-tests-" + Guid.NewGuid().ToString("N"));
         internal readonly Server Server = new Server { Port = KioskPort };
+        private readonly IDisposable scale = ScaleServer.Program.Start(18101, 18195);
 
         public ServiceFixture()
         {
@@ -31,6 +32,7 @@ namespace Zendadex.Tests
         public void Dispose()
         {
             Server.Stop();
+            scale.Dispose();
         }
     }
 
