@@ -445,7 +445,7 @@ namespace Unattended
                         else
                         {
                             if (dc.DataType == typeof(DateTime))
-                                li.Value = string.Format("{0:MM/yy/dd hh:mm tt}", dr[dc]);
+                                li.Value = string.Format("{0:MM/dd/yy hh:mm tt}", dr[dc]);
                             else
                                 li.Value = dr[dc].ToString();
                         }

@@ -12,12 +12,16 @@ namespace Zendadex.Tests
 {
     /// <summary>
     /// One Unattended.Server for the whole run, as the service starts it, with its settings file in
-    /// a folder of its own, and the scale stand-in it reads the weight and the gate from.
+    /// a folder of its own, the scale stand-in it reads the weight and the gate from, and the SQL
+    /// stand-in on a copy of its sample data.
     /// </summary>
     public class ServiceFixture : IDisposable
     {
         public const int KioskPort = 18185;
+        public const int SqlPort = 18433;
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "zendadex-tests-" + Guid.NewGuid().ToString("N"));
+        public string DataFile { get { return Path.Combine(Folder, "Sample.xml"); } }
+        private readonly System.Net.Sockets.TcpListener sql;
         internal readonly Server Server = new Server { Port = KioskPort };
         private readonly IDisposable scale = ScaleServer.Program.Start(18101, 18195);
 
@@ -25,7 +29,10 @@ namespace Zendadex.Tests
         {
             Directory.CreateDirectory(Folder);
             LocalSettings.FileName = Path.Combine(Folder, "LocalSettings.config");
-            File.WriteAllText(LocalSettings.FileName, "[Scale]\nHost=127.0.0.1\nPort=18101\n[Gate]\nHost=127.0.0.1\nPort=18195\n");
+            File.WriteAllText(LocalSettings.FileName, "[Scale]\nHost=127.0.0.1\nPort=18101\n[Gate]\nHost=127.0.0.1\nPort=18195\n" +
+                "[Database]\nServer=127.0.0.1\nPort=" + SqlPort + "\nName=Zendadex\nUser=sa\nPassword=x\n");
+            File.Copy("Sample.xml", DataFile);
+            sql = SqlServer.Program.Start(SqlPort, DataFile);
             Server.Start();
         }
 
@@ -33,6 +40,7 @@ namespace Zendadex.Tests
         {
             Server.Stop();
             scale.Dispose();
+            sql.Stop();
         }
     }
 
