@@ -27,8 +27,24 @@ namespace Unattended
         {
         }
 
+        /// <summary>
+        /// Saves the signature as a PNG file named by the station and the time, in the Signatures
+        /// folder beside the settings file.
+        /// </summary>
         public void SaveSignature(System.Drawing.Image Signature)
         {
+            try
+            {
+                string Folder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(LocalSettings.FileName), "Signatures");
+                System.IO.Directory.CreateDirectory(Folder);
+                string FileName = System.IO.Path.Combine(Folder, string.Format("{0} {1:yyyy-MM-dd HH-mm-ss-fff}.png", Name, DateTime.Now));
+                Signature.Save(FileName, System.Drawing.Imaging.ImageFormat.Png);
+                System.Diagnostics.Trace.WriteLine(string.Format("Signature of {0} saved to {1}", Name, FileName));
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.WriteLine(ex.ToString());
+            }
         }
     }
 

@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using RemObjects.SDK.Server;
@@ -99,6 +102,21 @@ namespace Zendadex.Tests
                 kiosk.Service.Login("Push1");
                 fixture.Server.MessageDialog("Push1", "Note", "Hello", new[] { new MenuItem { Caption = "OK", Value = "1" } });
                 Assert.Equal("OnMessageDialog Note|Hello|1=OK", kiosk.Next("OnMessageDialog"));
+            }
+        }
+
+        [Fact]
+        public void SignatureIsSavedAsAPngForTheStation()
+        {
+            using (TestKiosk kiosk = new TestKiosk())
+            using (MemoryStream png = new MemoryStream())
+            {
+                kiosk.Service.Login("Sign1");
+                using (Bitmap drawn = new Bitmap(200, 80)) drawn.Save(png, ImageFormat.Png);
+                kiosk.Service.SaveSignature(new RemObjects.SDK.Types.Binary(png.ToArray()));
+                string[] saved = Directory.GetFiles(Path.Combine(fixture.Folder, "Signatures"), "Sign1 *.png");
+                Assert.Single(saved);
+                using (Image read = Image.FromFile(saved[0])) Assert.Equal(new Size(200, 80), read.Size);
             }
         }
 
