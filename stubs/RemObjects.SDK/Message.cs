@@ -198,7 +198,6 @@ namespace RemObjects.SDK
         internal string Library = string.Empty;
         internal string InterfaceName = string.Empty;
         internal string MethodName = string.Empty;
-        internal bool Finalized;
 
         public void InitializeRequestMessage(IChannel channel, string library, string interfaceName, string methodName)
         {
@@ -209,9 +208,9 @@ namespace RemObjects.SDK
             MethodName = methodName ?? string.Empty;
         }
 
+        /// <summary>Nothing to close here: the channel encodes the values when it sends the message.</summary>
         public void FinalizeMessage()
         {
-            Finalized = true;
         }
 
         public void Clear()
@@ -220,7 +219,6 @@ namespace RemObjects.SDK
             Incoming = new List<KeyValuePair<string, object>>();
             ReadIndex = 0;
             Error = null;
-            Finalized = false;
         }
 
         internal Message CreateNew()

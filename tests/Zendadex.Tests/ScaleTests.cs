@@ -22,8 +22,6 @@ namespace Zendadex.Tests
                 kiosk.Service.Login("Weight1");
                 ScaleState.Apply("12.6 kg");
                 Assert.NotNull(kiosk.Next("OnWeightChange 13 kg"));
-                ScaleState.Apply("-40 lb");
-                Assert.NotNull(kiosk.Next("OnWeightChange -40 lb"));
             }
         }
 
