@@ -332,6 +332,7 @@ namespace RemObjects.SDK.Server
     /// </summary>
     public class EventSinkManager : IEventSinkManager
     {
+        private static readonly Dictionary<Type, Type> proxyTypes = new Dictionary<Type, Type>();
         private readonly Dictionary<Type, List<Guid>> subscribers = new Dictionary<Type, List<Guid>>();
 
         internal static EventSinkManager Current;
@@ -342,19 +343,23 @@ namespace RemObjects.SDK.Server
 
         public object GetEventSink(Guid sender, Type sinkType, EventSinks.RecipientListEventTargets targets)
         {
-            foreach (Type type in sinkType.Assembly.GetTypes())
+            Type proxyType;
+            lock (proxyTypes)
             {
-                if (type.IsSubclassOf(typeof(EventSinkProxy)) && sinkType.IsAssignableFrom(type))
+                if (!proxyTypes.TryGetValue(sinkType, out proxyType))
                 {
-                    EventSinkProxy sink = (EventSinkProxy)Activator.CreateInstance(type);
-                    sink.Manager = this;
-                    sink.SinkType = sinkType;
-                    sink.Sender = sender;
-                    sink.Targets = targets;
-                    return sink;
+                    foreach (Type type in sinkType.Assembly.GetTypes())
+                        if (type.IsSubclassOf(typeof(EventSinkProxy)) && sinkType.IsAssignableFrom(type)) proxyType = type;
+                    if (proxyType == null) throw new InvalidOperationException("No event sink proxy implements " + sinkType.Name);
+                    proxyTypes[sinkType] = proxyType;
                 }
             }
-            throw new InvalidOperationException("No event sink proxy implements " + sinkType.Name);
+            EventSinkProxy sink = (EventSinkProxy)Activator.CreateInstance(proxyType);
+            sink.Manager = this;
+            sink.SinkType = sinkType;
+            sink.Sender = sender;
+            sink.Targets = targets;
+            return sink;
         }
 
         internal void Subscribe(Guid client, Type sinkType, bool subscribe)

@@ -132,25 +132,28 @@ namespace SqlServer
 
         private static void Value(BinaryWriter w, Type type, object value)
         {
-            if (type == typeof(string) || !(type == typeof(Guid) || type == typeof(DateTime) || type == typeof(int) || type == typeof(bool) || type == typeof(double)))
+            bool text = type != typeof(Guid) && type != typeof(DateTime) && type != typeof(int) && type != typeof(bool) && type != typeof(double);
+            if (value == DBNull.Value)
             {
-                if (value == DBNull.Value) { w.Write((ushort)0xFFFF); return; }
-                byte[] text = Encoding.Unicode.GetBytes(Convert.ToString(value));
-                w.Write((ushort)text.Length);
-                w.Write(text);
-                return;
+                if (text) w.Write((ushort)0xFFFF);
+                else w.Write((byte)0);
             }
-            if (value == DBNull.Value) { w.Write((byte)0); return; }
-            if (type == typeof(Guid)) { w.Write((byte)16); w.Write(((Guid)value).ToByteArray()); }
+            else if (type == typeof(Guid)) { w.Write((byte)16); w.Write(((Guid)value).ToByteArray()); }
             else if (type == typeof(int)) { w.Write((byte)4); w.Write((int)value); }
             else if (type == typeof(bool)) { w.Write((byte)1); w.Write((bool)value); }
             else if (type == typeof(double)) { w.Write((byte)8); w.Write((double)value); }
-            else
+            else if (type == typeof(DateTime))
             {
                 DateTime time = (DateTime)value;
                 w.Write((byte)8);
                 w.Write((time.Date - new DateTime(1900, 1, 1)).Days);
                 w.Write((int)Math.Round(time.TimeOfDay.TotalMilliseconds * 0.3));
+            }
+            else
+            {
+                byte[] bytes = Encoding.Unicode.GetBytes(Convert.ToString(value));
+                w.Write((ushort)bytes.Length);
+                w.Write(bytes);
             }
         }
 

@@ -1,4 +1,3 @@
-using System;
 using RemObjects.SDK;
 using SeltaTro;
 
@@ -19,32 +18,34 @@ namespace Zendadex.Garbefen
 
         public static bool IsGateDisabled()
         {
-            return Call(scale => scale.ReadInput(GateDisabledPoint));
+            using (SuperTcpClientChannel channel = Connect())
+                return CoScaleService.Create(new BinMessage(), channel).ReadInput(GateDisabledPoint);
         }
 
         public static void EnableGate()
         {
-            Call(scale => { scale.SetOutput(GateDisabledPoint, false); return true; });
+            using (SuperTcpClientChannel channel = Connect())
+                CoScaleService.Create(new BinMessage(), channel).SetOutput(GateDisabledPoint, false);
         }
 
         public static void DisableGate()
         {
-            Call(scale => { scale.SetOutput(GateDisabledPoint, true); return true; });
+            using (SuperTcpClientChannel channel = Connect())
+                CoScaleService.Create(new BinMessage(), channel).SetOutput(GateDisabledPoint, true);
         }
 
         public static void ToggleGate()
         {
-            Call(scale => { scale.SetOutput(GateOpenPoint, !scale.ReadInput(GateOpenPoint)); return true; });
+            using (SuperTcpClientChannel channel = Connect())
+            {
+                IScaleService scale = CoScaleService.Create(new BinMessage(), channel);
+                scale.SetOutput(GateOpenPoint, !scale.ReadInput(GateOpenPoint));
+            }
         }
 
-        private static T Call<T>(Func<IScaleService, T> action)
+        private static SuperTcpClientChannel Connect()
         {
-            string Host = LocalSettings.ReadString("Gate", "Host", "127.0.0.1");
-            int Port = LocalSettings.ReadInt("Gate", "Port", 8095);
-            using (SuperTcpClientChannel channel = new SuperTcpClientChannel(Host, Port))
-            {
-                return action(CoScaleService.Create(new BinMessage(), channel));
-            }
+            return new SuperTcpClientChannel(LocalSettings.ReadString("Gate", "Host", "127.0.0.1"), LocalSettings.ReadInt("Gate", "Port", 8095));
         }
     }
 }
