@@ -107,9 +107,9 @@ namespace Unattended
 
                     // Convert weight
                     if (c1 == '-')
-                        Weight = 0 - Convert.ToDouble(sWeight);
+                        Weight = 0 - Convert.ToDouble(sWeight, System.Globalization.CultureInfo.InvariantCulture);
                     else
-                        Weight = Convert.ToDouble(sWeight);
+                        Weight = Convert.ToDouble(sWeight, System.Globalization.CultureInfo.InvariantCulture);
 
                     // Motion flag
                     Motion = (c11 == 'M');

@@ -20,8 +20,8 @@ namespace Unattended {
             string Host = Zendadex.LocalSettings.ReadString("Scale", "Host", "127.0.0.1");
             int ScalePort = Zendadex.LocalSettings.ReadInt("Scale", "Port", 2101);
 
-            // A new scale is registered on every Start, and the loop reads only the first one in
-            // the list.
+            // A new scale is registered on every Start. Stop removes the scales, so the loop reads
+            // this one.
             ScaleManager.CreateScale(Guid.NewGuid(), "Scale", Host, ScalePort);
 
             // The managers and the channel are built only once. After Stop sets the channel to
@@ -62,7 +62,7 @@ namespace Unattended {
             // orders the sends within this loop.
             object threadLock = new object();     
     
-            while (tcpServerChannel != null && tcpServerChannel.Active) {
+            while (tcpServerChannel?.Active == true) {
                 try {
                     
                     // With no scale the loop spins without reaching the sleep, so it keeps a core
@@ -119,12 +119,13 @@ namespace Unattended {
         }
 
         /// <summary>
-        /// Stops the scales first, then shuts the channel. Clearing the channel ends the polling
+        /// Stops and removes the scales first, then shuts the channel. Clearing the channel ends the polling
         /// loop on its next check, even if Dispose throws.
         /// </summary>
         public void Stop() {
 
             ScaleManager.StopAll();
+            ScaleManager.Scales.Clear();
 
             if (tcpServerChannel != null) {
                 try { 

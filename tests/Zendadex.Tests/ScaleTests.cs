@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -14,6 +15,13 @@ namespace Zendadex.Tests
     [Collection("Service")]
     public class ScaleTests
     {
+        private readonly ServiceFixture fixture;
+
+        public ScaleTests(ServiceFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
         [Fact]
         public void TheWeightIsBroadcastToLoggedInKiosks()
         {
@@ -22,6 +30,15 @@ namespace Zendadex.Tests
                 kiosk.Service.Login("Weight1");
                 ScaleState.Apply("12.6 kg");
                 Assert.NotNull(kiosk.Next("OnWeightChange 13 kg"));
+            }
+            // After a restart the weight comes from the scale that Start registered again.
+            fixture.Server.Stop();
+            fixture.Server.Start();
+            using (TestKiosk kiosk = new TestKiosk())
+            {
+                kiosk.Service.Login("Weight2");
+                ScaleState.Apply("7 kg");
+                Assert.NotNull(kiosk.Next("OnWeightChange 7 kg"));
             }
         }
 
@@ -64,10 +81,15 @@ namespace Zendadex.Tests
                     send("    77.0KGQ");
                     Assert.Equal(5, scale.Weight);
                     Assert.False(scale.UnderLoad);
+                    // A decimal point, whatever the machine's culture.
+                    CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                    send("    12.5KG ");
+                    Assert.Equal(12.5, scale.Weight);
                 }
             }
             finally
             {
+                CultureInfo.DefaultThreadCurrentCulture = null;
                 scale.Stop();
                 listener.Stop();
             }
