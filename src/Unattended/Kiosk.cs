@@ -64,7 +64,7 @@ namespace Unattended
                 kiosk = new Kiosk();
                 kiosk.ClientId = ClientId;
                 kiosk.Name = Name;
-                Kiosks.Add(kiosk);
+                lock (Kiosks) Kiosks.Add(kiosk);
             }
             else
                 System.Diagnostics.Trace.WriteLine("Kiosk already exists");
@@ -80,7 +80,7 @@ namespace Unattended
             {
                 System.Diagnostics.Trace.WriteLine("Removing kiosk");
                 EventLogger.LogInfo(string.Format("Removing {0} ({1})", kiosk.Name, ClientId));
-                Kiosks.Remove(kiosk);
+                lock (Kiosks) Kiosks.Remove(kiosk);
             }
             else
                 System.Diagnostics.Trace.WriteLine("Kiosk not found");
@@ -89,6 +89,7 @@ namespace Unattended
 
         public static Kiosk GetKiosk(Guid ClientId)
         {
+            lock (Kiosks)
             foreach (Kiosk kiosk in Kiosks)
             {
                 if (kiosk.ClientId == ClientId)
@@ -99,6 +100,7 @@ namespace Unattended
 
         public static void Reset(string Name)
         {
+            lock (Kiosks)
             foreach (Kiosk kiosk in Kiosks)
             {
                 if (kiosk.Name == Name)
@@ -108,6 +110,7 @@ namespace Unattended
 
         public static void CompleteStep(string Name, string Entry)
         {
+            lock (Kiosks)
             foreach (Kiosk kiosk in Kiosks)
             {
                 if (kiosk.Name == Name)
@@ -117,6 +120,7 @@ namespace Unattended
 
         public static void Confirmed(string Name)
         {
+            lock (Kiosks)
             foreach (Kiosk kiosk in Kiosks)
             {
                 if (kiosk.Name == Name)
@@ -126,10 +130,14 @@ namespace Unattended
 
         public static void SaveSignature(string Name, System.Drawing.Image Signature)
         {
+            lock (Kiosks)
             foreach (Kiosk kiosk in Kiosks)
             {
                 if (kiosk.Name == Name)
+                {
                     kiosk.SaveSignature(Signature);
+                    break;
+                }
             }
         }
     }
@@ -141,6 +149,7 @@ namespace Unattended
         private static Scale scale = new Scale();
         private static bool GateEnabled = true;
         private static List<MenuItem> mainMenu = null;
+        private static readonly object itemsLock = new object();
 
         public static List<MenuItem> msgButtons = null;
         public static List<MenuItem> confirmButtons = null;
@@ -265,7 +274,7 @@ namespace Unattended
             try
             {
                 // Building menus
-                CreateItems();
+                lock (itemsLock) CreateItems();
             }
             catch (Exception ex)
             {
@@ -373,7 +382,7 @@ namespace Unattended
         {
             try
             {
-                object Oid = (Guid)Session["Truck"];
+                object Oid = Session["Truck"];
                 if (Oid != null)
                 {
                     string sConnect = GetConnectionString();
@@ -443,6 +452,8 @@ namespace Unattended
                 for (int i = KioskManager.Kiosks.Count - 1; i >= 0; i--)
                 {
                     Kiosk kiosk = KioskManager.Kiosks[i];
+                    if (KioskManager.Kiosks.FindLastIndex(k => k.Name == kiosk.Name) != i)
+                        continue; // its station had it with a later kiosk
                     IKioskEventSink events = GetEventSink(kiosk.Name);
 
                     // Build confirmation list
@@ -477,6 +488,8 @@ namespace Unattended
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
                 EventLogger.LogError(ex);
+                Reset();
+                ShowMessage("Error", ex.Message, msgButtons.ToArray());
             }
         }
 
@@ -504,6 +517,7 @@ namespace Unattended
             {
                 System.Diagnostics.Trace.WriteLine(ex.Message);
                 EventLogger.LogError(ex);
+                throw;
             }
             return result;
         }
@@ -516,6 +530,8 @@ namespace Unattended
                 for (int i = KioskManager.Kiosks.Count - 1; i >= 0; i--)
                 {
                     Kiosk kiosk = KioskManager.Kiosks[i];
+                    if (KioskManager.Kiosks.FindLastIndex(k => k.Name == kiosk.Name) != i)
+                        continue; // its station had it with a later kiosk
                     IKioskEventSink events = GetEventSink(kiosk.Name);
                     if (events != null)
                         events.OnMessageDialog(Caption, Text, Buttons);
@@ -552,7 +568,8 @@ namespace Unattended
             try
             {
                 string Station = Session["Station"].ToString();
-                KioskManager.SaveSignature(Station, System.Drawing.Image.FromStream(Signature));
+                using (System.Drawing.Image SignatureImage = System.Drawing.Image.FromStream(Signature))
+                    KioskManager.SaveSignature(Station, SignatureImage);
             }
             catch (Exception ex)
             {
@@ -605,6 +622,7 @@ namespace Unattended
             List<string> list = new List<string>();
             try
             {
+                lock (KioskManager.Kiosks)
                 foreach (Kiosk kiosk in KioskManager.Kiosks)
                 {
                     if (list.IndexOf(kiosk.Name) < 0)
@@ -637,6 +655,7 @@ namespace Unattended
         private Guid[] GetRecipients(string Station)
         {
             List<Guid> list = new List<Guid>();
+            lock (KioskManager.Kiosks)
             foreach (Kiosk kiosk in KioskManager.Kiosks)
             {
                 if (kiosk.Name == Station && kiosk.ClientId != Session.SessionID)
@@ -654,6 +673,7 @@ namespace Unattended
         private IKioskEventSink GetEventSink(string Station)
         {
             List<Guid> list = new List<Guid>();
+            lock (KioskManager.Kiosks)
             foreach (Kiosk kiosk in KioskManager.Kiosks)
             {
                 if (kiosk.Name == Station)
@@ -688,6 +708,8 @@ namespace Unattended
                     for (int i = KioskManager.Kiosks.Count - 1; i >= 0; i--)
                     {
                         Kiosk kiosk = KioskManager.Kiosks[i];
+                        if (KioskManager.Kiosks.FindLastIndex(k => k.Name == kiosk.Name) != i)
+                            continue; // its station had it with a later kiosk
                         StartMenu(kiosk.Name, mainMenu.ToArray());
                     }
                     break;

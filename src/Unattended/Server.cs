@@ -77,6 +77,8 @@ namespace Unattended {
                     // broadcast to all kiosks
                     for (int kk = KioskManager.Kiosks.Count - 1;kk >= 0; kk--) {
                         Kiosk K = KioskManager.Kiosks[kk];
+                        if (KioskManager.Kiosks.FindLastIndex(k => k.Name == K.Name) != kk)
+                            continue; // its station had it with a later kiosk
                         lock(threadLock) {
                             try {
                                 IKioskEventSink sink = GetEventSink(K.Name);
@@ -226,6 +228,7 @@ namespace Unattended {
         /// </summary>
         private Guid[] GetRecipients(string Station)  {
             System.Collections.Generic.List<Guid> Recipients = new System.Collections.Generic.List<Guid>();
+            lock (KioskManager.Kiosks)
             foreach(Kiosk K in KioskManager.Kiosks) {
                 if (K.Name == Station) Recipients.Add(K.ClientId);
             }

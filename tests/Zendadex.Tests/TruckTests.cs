@@ -74,7 +74,7 @@ namespace Zendadex.Tests
         }
 
         [Fact]
-        public void NoTrucksAndNoChosenTruckAreReportedAsErrors()
+        public void NoTrucksIsAnErrorAndNoChosenTruckUpdatesNothing()
         {
             string settings = File.ReadAllText(LocalSettings.FileName);
             string empty = Path.Combine(fixture.Folder, "Empty.xml");
@@ -99,7 +99,7 @@ namespace Zendadex.Tests
                 }
                 string before = File.ReadAllText(fixture.DataFile);
                 kiosk.Service.Confirmed();
-                Assert.StartsWith("OnMessageDialog Error|Object reference", kiosk.Next("OnMessageDialog"));
+                Assert.Null(kiosk.Next("OnMessageDialog", 1000));
                 Assert.Equal(before, File.ReadAllText(fixture.DataFile));
             }
         }
