@@ -20,15 +20,13 @@ namespace Zendadex
 
             try
             {
-                // If the Server constructor throws, StartLog below never runs. The error is then
-                // written to an uninitialized log and dropped, and server stays null for OnStart
-                // and OnStop.
+                // The log is started first, so an error from the Server constructor is written to
+                // it; server then stays null and OnStart fails with that logged.
+                EventLogger.StartLog();
                 server = new Unattended.Server();
                 // Fixed port. Clients must connect to this port and nothing else on the machine
                 // may hold it.
                 server.Port = 8185;
-
-                EventLogger.StartLog();
             }
             catch (Exception exc)
             {
@@ -38,8 +36,8 @@ namespace Zendadex
 
         protected override void OnStart(string[] args)
         {
-            // Exceptions are logged but not rethrown, so the service reports itself started even
-            // when server.Start() failed.
+            // Exceptions are logged and rethrown, so the service reports a failed start when
+            // server.Start() failed.
             try
             {
                 EventLogger.LogInfo("Starting Zendadex Power Service");
@@ -58,11 +56,12 @@ namespace Zendadex
             catch (Exception exc)
             {
                 EventLogger.LogError(exc);
+                throw;
             }
         }
 
         /// <summary>
-        /// As in OnStart, any failure here is only logged and the service still stops.
+        /// Any failure here is only logged and the service still stops.
         /// </summary>
         protected override void OnStop()
         {
