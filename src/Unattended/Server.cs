@@ -121,8 +121,8 @@ namespace Unattended {
         }
 
         /// <summary>
-        /// Stops and removes the scales first, then shuts the channel. Clearing the channel ends the polling
-        /// loop on its next check, even if Dispose throws.
+        /// Stops and removes the scales first, then shuts the channel. Clearing the channel ends
+        /// the polling loop on its next check, even if Dispose throws.
         /// </summary>
         public void Stop() {
 
