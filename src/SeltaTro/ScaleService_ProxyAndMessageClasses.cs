@@ -54,7 +54,7 @@ namespace SeltaTro
         public virtual bool Ping()
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "Ping");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "Ping");
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
             bool Result;
@@ -68,7 +68,7 @@ namespace SeltaTro
         public virtual double GetGross(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetGross");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetGross");
             // Parameter names such as "ScaleName" must match the server's declaration exactly. The
             // value goes out as an ANSI string, so characters outside the code page may not arrive
             // unchanged.
@@ -84,7 +84,7 @@ namespace SeltaTro
         public virtual string GetUnits(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetUnits");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetUnits");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -97,7 +97,7 @@ namespace SeltaTro
         public virtual double GetTare(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -114,7 +114,7 @@ namespace SeltaTro
         public virtual void SetTare(string ScaleName, double Value)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "SetTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "SetTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             // The tare value goes out as a double with no range check on this side. Zero or a
             // negative value reaches the server unchanged.
@@ -127,7 +127,7 @@ namespace SeltaTro
         public virtual void AutoTare(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "AutoTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "AutoTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -137,7 +137,7 @@ namespace SeltaTro
         public virtual void ZeroScale(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "ZeroScale");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "ZeroScale");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -151,7 +151,7 @@ namespace SeltaTro
         public virtual void Reboot()
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "Reboot");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "Reboot");
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
             __Msg.Clear();
@@ -164,7 +164,7 @@ namespace SeltaTro
         public virtual bool ReadInput(string Id)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "ReadInput");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "ReadInput");
             __Msg.WriteAnsiString("Id", Id);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -177,7 +177,7 @@ namespace SeltaTro
         public virtual void SetOutput(string Id, bool State)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "SetOutput");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "SetOutput");
             __Msg.WriteAnsiString("Id", Id);
             __Msg.WriteBoolean("State", State);
             __Msg.FinalizeMessage();
@@ -192,7 +192,7 @@ namespace SeltaTro
         public virtual string StartVNC(string Password)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "StartVNC");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "StartVNC");
             __Msg.WriteAnsiString("Password", Password);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -205,7 +205,7 @@ namespace SeltaTro
         public virtual string StopVNC()
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "StopVNC");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "StopVNC");
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
             string Result;
@@ -217,7 +217,7 @@ namespace SeltaTro
         public virtual double GetNet(string ScaleName)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetNet");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetNet");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
@@ -230,7 +230,7 @@ namespace SeltaTro
         public virtual string[] GetScaleNames()
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetScaleNames");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetScaleNames");
             __Msg.FinalizeMessage();
             this.__ClientChannel.Dispatch(__Msg);
             string[] Result;
@@ -305,7 +305,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginPing(AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "Ping");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "Ping");
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
         }
@@ -328,7 +328,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginGetGross(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetGross");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetGross");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -347,7 +347,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginGetUnits(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetUnits");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetUnits");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -366,7 +366,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginGetTare(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -385,7 +385,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginSetTare(string ScaleName, double Value, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "SetTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "SetTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.WriteDouble("Value", Value);
             __Msg.FinalizeMessage();
@@ -405,7 +405,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginAutoTare(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "AutoTare");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "AutoTare");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -421,7 +421,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginZeroScale(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "ZeroScale");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "ZeroScale");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -442,7 +442,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginReboot(AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "Reboot");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "Reboot");
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
         }
@@ -457,7 +457,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginReadInput(string Id, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "ReadInput");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "ReadInput");
             __Msg.WriteAnsiString("Id", Id);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -476,7 +476,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginSetOutput(string Id, bool State, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "SetOutput");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "SetOutput");
             __Msg.WriteAnsiString("Id", Id);
             __Msg.WriteBoolean("State", State);
             __Msg.FinalizeMessage();
@@ -493,7 +493,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginStartVNC(string Password, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "StartVNC");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "StartVNC");
             __Msg.WriteAnsiString("Password", Password);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -512,7 +512,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginStopVNC(AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "StopVNC");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "StopVNC");
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
         }
@@ -530,7 +530,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginGetNet(string ScaleName, AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetNet");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetNet");
             __Msg.WriteAnsiString("ScaleName", ScaleName);
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
@@ -549,7 +549,7 @@ namespace SeltaTro
         public virtual IAsyncResult BeginGetScaleNames(AsyncCallback __Callback, object __UserData)
         {
             IMessage __Msg = this.__GetMessage();
-            __Msg.InitializeRequestMessage(((RemObjects.SDK.IChannel)(this.__ClientChannel)), "ScaleLibrary", __GetActiveInterfaceName(), "GetScaleNames");
+            __Msg.InitializeRequestMessage(this.__ClientChannel, "ScaleLibrary", __GetActiveInterfaceName(), "GetScaleNames");
             __Msg.FinalizeMessage();
             return this.__ClientChannel.AsyncDispatch(__Msg, __Callback, __UserData);
         }
