@@ -243,17 +243,16 @@ namespace SeltaTro
     }
 
     /// <summary>
-    /// Factory that hides the concrete proxy type behind IScaleService. The "new" modifier has no
-    /// base member to hide, since the class derives only from object.
+    /// Factory that hides the concrete proxy type behind IScaleService.
     /// </summary>
     public class CoScaleService
     {
-        public static new IScaleService Create(RemObjects.SDK.IMessage aMessage, RemObjects.SDK.IClientChannel aClientChannel)
+        public static IScaleService Create(RemObjects.SDK.IMessage aMessage, RemObjects.SDK.IClientChannel aClientChannel)
         {
 			return (new ScaleService_Proxy(aMessage, aClientChannel));
         }
 
-        public static new IScaleService Create(RemObjects.SDK.IRemoteService aRemoteService)
+        public static IScaleService Create(RemObjects.SDK.IRemoteService aRemoteService)
         {
 			return (new ScaleService_Proxy(aRemoteService));
         }
