@@ -421,7 +421,6 @@ namespace Unattended
         {
             string Database = LocalSettings.ReadString("Database", "Name", string.Empty);
             string Password = LocalSettings.ReadString("Database", "Password", string.Empty);
-            string ScaleHost = LocalSettings.ReadString("Scale", "Host", string.Empty);
             string Server = LocalSettings.ReadString("Database", "Server", @".\SQLEXPRESS");
             int Port = LocalSettings.ReadInt("Database", "Port", 0);
             string User = LocalSettings.ReadString("Database", "User", "sa");
