@@ -482,8 +482,7 @@ namespace Unattended {
                 this.ClientChannel.Dispatch(___message);
                 // The result is read only after Dispatch returns, since the reply fills the same
                 // message object.
-                string[] ___result = ((string[])(___message.Read("Result", typeof(string[]), StreamingFormat.AnsiString)));
-                return ___result;
+                return ((string[])(___message.Read("Result", typeof(string[]), StreamingFormat.AnsiString)));
             }
             finally {
                 this.___ClearMessage(___message);
@@ -499,8 +498,7 @@ namespace Unattended {
                 ___message.WriteAnsiString("Station", Station);
                 ___message.FinalizeMessage();
                 this.ClientChannel.Dispatch(___message);
-                bool ___result = ___message.ReadBoolean("Result");
-                return ___result;
+                return ___message.ReadBoolean("Result");
             }
             finally {
                 this.___ClearMessage(___message);
@@ -523,8 +521,7 @@ namespace Unattended {
                 ___message.InitializeRequestMessage(this.ClientChannel, "Unattended", this.ActiveInterfaceName, "Ping");
                 ___message.FinalizeMessage();
                 this.ClientChannel.Dispatch(___message);
-                bool ___result = ___message.ReadBoolean("Result");
-                return ___result;
+                return ___message.ReadBoolean("Result");
             }
             finally {
                 this.___ClearMessage(___message);
